@@ -236,7 +236,7 @@ namespace Keysight.Infiniium.Apps.UsbTypeCIaController.CP2110Driver
                     KeysightUsbVendorId,
                     PiProductId);
 
-                success = ReportIfFailed(status, "Command HidUart_GetNumDevices");
+                success = ReportIfFailed(status, "Command HidUart_Open");
                 if (!success) { return status; }
             }
             mReport("success", false);
@@ -498,7 +498,7 @@ namespace Keysight.Infiniium.Apps.UsbTypeCIaController.CP2110Driver
         {
             foreach (OperationModel operationModel in OperationModelContainer.OperationModels)
             {
-                if (operationModel.IsValid && operationModel.IsVBusConfiguration && operationModel.HasSettings(GetNextWriteValues()))
+                if (operationModel.IsValid && operationModel.IsVBusConfiguration && operationModel.HasSettings(values))
                 {
                     return operationModel;
                 }
@@ -514,7 +514,7 @@ namespace Keysight.Infiniium.Apps.UsbTypeCIaController.CP2110Driver
         {
             foreach (OperationModel operationModel in OperationModelContainer.OperationModels)
             {
-                if (operationModel.IsValid && !operationModel.IsVBusConfiguration && operationModel.HasSettings(GetNextWriteValues()))
+                if (operationModel.IsValid && !operationModel.IsVBusConfiguration && operationModel.HasSettings(values))
                 {
                     return operationModel;
                 }
