@@ -141,6 +141,7 @@ namespace CygnetPerformanceTests
             {
                 Group = groupName,
                 Name = name,
+                MeasurementType = "scalar",
                 Configuration = new ScalarConfiguration
                 {
                     LowerLimit = lowerLimit,

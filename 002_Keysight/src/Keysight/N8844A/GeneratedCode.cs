@@ -433,7 +433,7 @@ namespace Keysight.N8844A
 
         public Task<List<LegacyAttachment>> GetAttachmentsAsync(int measurementId, CancellationToken? cancellationToken = null)
         {
-            var path = $"api/attachments/{measurementId}/info-list";
+            var path = $"attachments/{measurementId}/info-list";
             return this.BasicGet<List<LegacyAttachment>>(path, cancellationToken);
         }
 
@@ -441,7 +441,7 @@ namespace Keysight.N8844A
         /// The id is cast to int, so values above int.MaxValue wrap around.
         /// </summary>
         public Task<UrlFavorites> GetFavoriteUrl(long id, CancellationToken? cancellationToken = null) {
-            var path = $"api/url-favorites/{(int)id}";
+            var path = $"url-favorites/{(int)id}";
             return base.BasicGet<UrlFavorites>(path, cancellationToken, null);
         }
 
@@ -449,55 +449,55 @@ namespace Keysight.N8844A
         /// Id is left out of the JSON when null, so the server can assign one.
         /// </summary>
         public Task<UrlFavorites> AddAnUrl(UrlFavorites urlFavorite, CancellationToken? cancellationToken = null) {
-            string path = "api/url-favorites";
+            string path = "url-favorites";
             return this.BasicPost<UrlFavorites>(path, cancellationToken, urlFavorite);
         }
 
         public Task<ObservableCollection<Dictionary<string, ObservableCollection<MeasurementDefinitionWithId>>>> GetGroupedMeasurementDefinitionsAsync(int datasetId, CancellationToken? cancellationToken = null)
         {
-            var path = $"api/datasets/{datasetId}/measurement-definitions/group";
+            var path = $"datasets/{datasetId}/measurement-definitions/group";
             return this.BasicGet<ObservableCollection<Dictionary<string, ObservableCollection<MeasurementDefinitionWithId>>>>(path, cancellationToken);
         }
 
         public Task<Dataset> ImportDatasetAsync(PortableDataset portableDataset, CancellationToken? cancellationToken = null)
         {
-            var path = "api/datasets/portable";
+            var path = "datasets/portable";
             return this.BasicPost<Dataset>(path, cancellationToken, portableDataset);
         }
 
         public Task MergeDatasetsAsync(DatasetMergePair datasetMergePair, CancellationToken? cancellationToken = null)
         {
-            string path = ("api/datasets/merge");
+            string path = ("datasets/merge");
             return this.EmptyPost(path, cancellationToken, datasetMergePair);
         }
 
         public Task<PortableDataset> ExportDatasetAsync(long datasetId, CancellationToken? cancellationToken = null)
         {
-            var path = $"api/datasets/portable/{datasetId}";
+            var path = $"datasets/portable/{datasetId}";
             return this.BasicGet<PortableDataset>(path, cancellationToken);
         }
 
         public Task<ObservableCollection<MeasurementWithId>> GetAllMeasurementsAsync(int datasetId, CancellationToken? cancellationToken = null)
         {
-            var path = $"api/datasets/{datasetId}/measurements";
+            var path = $"datasets/{datasetId}/measurements";
             return this.BasicGet<ObservableCollection<MeasurementWithId>>(path, cancellationToken);
         }
 
         public Task<ObservableCollection<LegacyAttachment>> GetAllAttachments(CancellationToken? cancellationToken = null)
         {
-            var path = "api/attachments/all-info";
+            var path = "attachments/all-info";
             return this.BasicGet<ObservableCollection<LegacyAttachment>>(path, cancellationToken);
         }
 
         public Task DetachAllAttachmentsFromAMeasurement(int measurementId, CancellationToken? cancellationToken = null)
         {
-            var path = $"api/attachments/{measurementId}/detach";
+            var path = $"attachments/{measurementId}/detach";
             return this.EmptyDelete(path, cancellationToken);
         }
 
         public Task DeleteAttachmentAsync(int attachmentId, CancellationToken? cancellationToken = null)
         {
-            var path = $"api/attachments/{attachmentId}/delete";
+            var path = $"attachments/{attachmentId}/delete";
             return this.EmptyDelete(path, cancellationToken);
         }
     }
