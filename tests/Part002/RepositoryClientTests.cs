@@ -10,7 +10,7 @@ using Xunit;
 
 #pragma warning disable CS0612, CS0618 // the clients are marked obsolete
 
-namespace Keysight.Tests.Part002
+namespace Tests.Part002
 {
     /// <summary>
     /// The clients against the repository stand-in, a new one with an empty store for each test.

@@ -7,7 +7,7 @@ using Keysight.N8844A.Internal;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-namespace Keysight.Tests.Part002
+namespace Tests.Part002
 {
     public class RequestBuilderTests
     {

@@ -4,7 +4,7 @@ using Google.Protobuf;
 using Keysight.CdmProtobuf;
 using Xunit;
 
-namespace Keysight.Tests.Part003
+namespace Tests.Part003
 {
     public class CdmMessageTests
     {
