@@ -394,7 +394,7 @@ namespace Keysight.Infiniium.Apps.UsbTypeCIaController.CP2110Driver
                 return (int)Status.OperationNotSupported;
             }
             // verify levels array is all 0 or 1
-            int status = mValidateLevelOrMaskArray(levels) + mValidateLevelOrMaskArray(mask);
+            int status = mValidateLevelOrMaskArray(levels) | mValidateLevelOrMaskArray(mask);
             if (status != 0) { return status; }
             OperationModel operationModel = OperationModelContainer.CreateLp1TempModel(levels, mask);
             WriteSettingsToCache(operationModel);

@@ -2,12 +2,12 @@ namespace Keysight.Infiniium.Apps.UsbTypeCIaController.CP2110Driver
 {
     /// <summary>
     /// Status codes returned by the driver. Success is 0; a failure status of the HID-to-UART
-    /// library is passed on as it is.
+    /// library (1 to 0xFF) is passed on as it is, so the driver's own codes start at 0x100.
     /// </summary>
     public enum Status
     {
         Success = 0,
-        DriverMultipleDevicesFound,
+        DriverMultipleDevicesFound = 0x100,
         DriverDeviceNotFound,
         OperationNotSupported,
         InvalidArguments,
