@@ -34,9 +34,10 @@ namespace MeasurementRepositoryServer
 
             // The dataframe service
             app.MapGet("/dataframe/datasets", () => Locked(store, () => Json(store.Datasets.Select(d => new Keysight.KS6800A.Dataset { Name = d.Name, Type = "standard" }))));
+            // The client escapes a whole name into one segment; ASP.NET Core leaves %2F escaped in a route value.
             app.MapGet("/dataframe/datasets/{name}/metadata", (string name) => Locked(store, () =>
             {
-                var dataset = store.Find(name);
+                var dataset = store.Find(Uri.UnescapeDataString(name));
                 return dataset == null ? Results.NotFound() : Json(new Keysight.KS6800A.DatasetMetadata
                 {
                     Dataset = new Keysight.KS6800A.Dataset { Name = dataset.Name, Type = "standard" },
@@ -46,7 +47,7 @@ namespace MeasurementRepositoryServer
             app.MapPut("/dataframe/datasets/{name}", async (string name, HttpRequest request) =>
             {
                 var upload = await Read<Keysight.KS6800A.DatasetUploadRequest>(request);
-                upload.DatasetName = name;
+                upload.DatasetName = Uri.UnescapeDataString(name);
                 return Locked(store, () => { store.Upload(upload); return Results.Ok(); });
             });
             app.MapPost("/dataframe/datasets/{name}/check", async (string name, HttpRequest request) =>
@@ -54,7 +55,7 @@ namespace MeasurementRepositoryServer
                 var load = await Read<Keysight.KS6800A.LoadRequest>(request);
                 return Locked(store, () =>
                 {
-                    var dataset = store.Find(name);
+                    var dataset = store.Find(Uri.UnescapeDataString(name));
                     return dataset == null ? Results.NotFound() : Json(dataset.Events.Any(e => load.GlobalFilter.Properties().All(
                         p => e.Values.TryGetValue(p.Name, out var value) && value.ToString() == p.Value.ToString())));
                 });
@@ -155,6 +156,10 @@ namespace MeasurementRepositoryServer
                     if (source == null || destination == null)
                     {
                         return Results.NotFound();
+                    }
+                    if (source == destination)
+                    {
+                        return Results.BadRequest("A dataset cannot be merged into itself");
                     }
                     store.Merge(source, destination, pair);
                     return Results.Ok();

@@ -107,9 +107,12 @@ namespace Tests.Part002
         public async Task DatasetsAreListedAndFoundByIdAndName()
         {
             await UploadBench();
+            await UploadBench("rig/7");
             await UploadWithAttachment();
-            Assert.Equal(new[] { (1, "Bench"), (2, "shots") }, (await _client.GetDatasetsAsync()).Select(d => (d.Id, d.Name)));
-            Assert.Equal("shots", (await _client.GetDatasetByIdAsync(2)).Name);
+            Assert.Equal(new[] { (1, "Bench"), (2, "rig/7"), (3, "shots") }, (await _client.GetDatasetsAsync()).Select(d => (d.Id, d.Name)));
+            Assert.Equal(2, (await _client.GetDatasetByNameAsync("rig/7")).Id);
+            Assert.Equal(2, (await _client.GetMeasurementDefinitionsAsync(2)).Count);
+            Assert.Equal("shots", (await _client.GetDatasetByIdAsync(3)).Name);
             Assert.Equal(1, (await _client.GetDatasetByNameAsync("BENCH")).Id);
             Assert.Equal("No dataset exists with the name nothing", (await Assert.ThrowsAsync<Exception>(() => _client.GetDatasetByNameAsync("nothing"))).Message);
             Assert.Equal("No dataset exists with the id 9", (await Assert.ThrowsAsync<Exception>(() => _client.GetDatasetByIdAsync(9))).Message);
@@ -231,6 +234,9 @@ namespace Tests.Part002
             var merged = await _client.ExportDatasetAsync(1);
             Assert.Equal("mV", (string)merged.MeasurementDefinitions.First(d => d.Name == "voltage").Configuration["units"]);
             Assert.Equal(404, (await Assert.ThrowsAsync<HttpException>(() => _client.ExportDatasetAsync(2))).Status);
+            var itself = new DatasetMergePair { DatasetToMergeId = 1, DestinationDatasetId = 1 };
+            Assert.Equal(400, (await Assert.ThrowsAsync<HttpException>(() => _client.MergeDatasetsAsync(itself))).Status);
+            Assert.Equal(6, (await _client.GetAllMeasurementsAsync(1)).Count);
         }
 
         [Fact]
