@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Google.Protobuf;
+using Google.Protobuf.Reflection;
 using Keysight.CdmProtobuf;
 using Xunit;
 
@@ -142,6 +143,62 @@ namespace Tests.Part003
             var message = new ScalarDataUnion();
             field.Accessor.SetValue(message, 2.5);
             Assert.Equal(2.5, message.DoubleContent);
+        }
+
+        [Fact]
+        public void AddedMessagesWriteEachFieldAsTheDescriptorSays()
+        {
+            // The classes of CdmMessages.cs: ScalarDataUnion and the Array* messages but ArrayDataUnion.
+            foreach (var type in CdmReflection.Descriptor.MessageTypes.Where(t => t.Name == "ScalarDataUnion" || (t.Name.StartsWith("Array") && t.Name != "ArrayDataUnion")))
+            {
+                foreach (var field in type.Fields.InFieldNumberOrder())
+                {
+                    var message = (IMessage)Activator.CreateInstance(type.ClrType);
+                    object value = NonDefaultValue(field);
+                    if (field.IsRepeated)
+                    {
+                        ((System.Collections.IList)field.Accessor.GetValue(message)).Add(value);
+                    }
+                    else
+                    {
+                        field.Accessor.SetValue(message, value);
+                    }
+                    var input = new CodedInputStream(message.ToByteArray());
+                    var wireType = field.IsRepeated && field.IsPacked ? WireFormat.WireType.LengthDelimited : WireTypeOf(field.FieldType);
+                    Assert.True(input.ReadTag() == WireFormat.MakeTag(field.FieldNumber, wireType), type.Name + "." + field.Name);
+                    input.SkipLastField();
+                    Assert.True(input.IsAtEnd, type.Name + "." + field.Name);
+                }
+            }
+        }
+
+        private static object NonDefaultValue(FieldDescriptor field)
+        {
+            switch (field.FieldType)
+            {
+                case FieldType.Double: return 1.0;
+                case FieldType.Float: return 1f;
+                case FieldType.Int32: case FieldType.SInt32: case FieldType.SFixed32: return 1;
+                case FieldType.Int64: case FieldType.SInt64: case FieldType.SFixed64: return 1L;
+                case FieldType.UInt32: case FieldType.Fixed32: return 1u;
+                case FieldType.UInt64: case FieldType.Fixed64: return 1UL;
+                case FieldType.Bool: return true;
+                case FieldType.String: return "a";
+                case FieldType.Bytes: return ByteString.CopyFrom(1);
+                case FieldType.Enum: return Enum.ToObject(field.EnumType.ClrType, 1);
+                default: return Activator.CreateInstance(field.MessageType.ClrType);
+            }
+        }
+
+        private static WireFormat.WireType WireTypeOf(FieldType type)
+        {
+            switch (type)
+            {
+                case FieldType.Double: case FieldType.Fixed64: case FieldType.SFixed64: return WireFormat.WireType.Fixed64;
+                case FieldType.Float: case FieldType.Fixed32: case FieldType.SFixed32: return WireFormat.WireType.Fixed32;
+                case FieldType.String: case FieldType.Bytes: case FieldType.Message: return WireFormat.WireType.LengthDelimited;
+                default: return WireFormat.WireType.Varint;
+            }
         }
 
         [Fact]
