@@ -178,14 +178,13 @@ namespace Tests.Part003
             {
                 case FieldType.Double: return 1.0;
                 case FieldType.Float: return 1f;
-                case FieldType.Int32: case FieldType.SInt32: case FieldType.SFixed32: return 1;
-                case FieldType.Int64: case FieldType.SInt64: case FieldType.SFixed64: return 1L;
-                case FieldType.UInt32: case FieldType.Fixed32: return 1u;
-                case FieldType.UInt64: case FieldType.Fixed64: return 1UL;
+                case FieldType.Int32: return 1;
+                case FieldType.Int64: return 1L;
+                case FieldType.UInt32: return 1u;
+                case FieldType.UInt64: return 1UL;
                 case FieldType.Bool: return true;
                 case FieldType.String: return "a";
                 case FieldType.Bytes: return ByteString.CopyFrom(1);
-                case FieldType.Enum: return Enum.ToObject(field.EnumType.ClrType, 1);
                 default: return Activator.CreateInstance(field.MessageType.ClrType);
             }
         }
@@ -194,8 +193,8 @@ namespace Tests.Part003
         {
             switch (type)
             {
-                case FieldType.Double: case FieldType.Fixed64: case FieldType.SFixed64: return WireFormat.WireType.Fixed64;
-                case FieldType.Float: case FieldType.Fixed32: case FieldType.SFixed32: return WireFormat.WireType.Fixed32;
+                case FieldType.Double: return WireFormat.WireType.Fixed64;
+                case FieldType.Float: return WireFormat.WireType.Fixed32;
                 case FieldType.String: case FieldType.Bytes: case FieldType.Message: return WireFormat.WireType.LengthDelimited;
                 default: return WireFormat.WireType.Varint;
             }
