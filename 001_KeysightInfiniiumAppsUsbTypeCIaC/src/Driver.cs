@@ -253,19 +253,17 @@ namespace Keysight.Infiniium.Apps.UsbTypeCIaController.CP2110Driver
                 // the board-specific container and hardware model.
                 status = mReadVersion(mConnectedDevice);
                 success = ReportIfFailed(status, "Command HidUart_GetUsbConfig");
-                if (!success) { return status; }
+                if (!success) { SLABHIDTOUART.HidUart_Close(mConnectedDevice); return status; }
             }
 
-            mInitialize();
-
-            return 0;
+            return mInitialize();
         }
 
         /// <summary>
         /// Builds the models for the detected board, then drives it to the pass-through and VBus
-        /// port defaults in one write.
+        /// port defaults in one write, and returns the status of that write.
         /// </summary>
-        private void mInitialize()
+        private int mInitialize()
         {
             //Create the Operation container model
             mOperationModelContainer = new OperationModelContainer(IsLp2);
@@ -277,7 +275,7 @@ namespace Keysight.Infiniium.Apps.UsbTypeCIaController.CP2110Driver
             operationModel = this.OperationModelContainer.GetModel(ControlLineOperation.VBusPort1Port2);
             WriteSettingsToCache(operationModel);
 
-            WriteCacheToBoard();
+            return WriteCacheToBoard();
         }
 
         private void mCreateHardwareModel()

@@ -32,6 +32,8 @@ namespace Keysight.Infiniium.Apps.UsbTypeCIaController.CP2110Driver
         internal OperationModel(OperationModel rhs)
         {
             ID = rhs.ID;
+            PartialID = rhs.PartialID;
+            DisplayableName = rhs.DisplayableName;
             CcStatusLp1Primary = rhs.CcStatusLp1Primary;
             CcStatusLp1AlternatePart1 = rhs.CcStatusLp1AlternatePart1;
             CcStatusLp1AlternatePart2 = rhs.CcStatusLp1AlternatePart2;
@@ -40,10 +42,12 @@ namespace Keysight.Infiniium.Apps.UsbTypeCIaController.CP2110Driver
             CcRoutingStatusLp2AlternatePart2 = rhs.CcRoutingStatusLp2AlternatePart2;
             CcSbuStatus = rhs.CcSbuStatus;
             CcVconnStatus = rhs.CcVconnStatus;
-            // The arrays are cloned so edits to the copy's settings never reach the source model;
-            // PartialID, DisplayableName and the flags are not copied and keep their defaults.
+            // The arrays are cloned so edits to the copy's settings never reach the source model.
             GpioSettingsLp1 = (int?[])rhs.GpioSettingsLp1.Clone();
             ControlLineSettingsLp2 = (int?[])rhs.ControlLineSettingsLp2.Clone();
+            IsVBusConfiguration = rhs.IsVBusConfiguration;
+            IsLp1Supported = rhs.IsLp1Supported;
+            IsConnectedBoardLp2 = rhs.IsConnectedBoardLp2;
         }
 
         //Enum to identify which operation is supported
