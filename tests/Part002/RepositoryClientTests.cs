@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Keysight.Client;
 using Keysight.N8844A;
@@ -264,7 +267,41 @@ namespace Tests.Part002
         {
             public PlainClient(string baseUrl) : base(baseUrl) { }
 
+            public int OpenHandlers;
+
             public Task<User> Get(string path) => BasicGet<User>(path);
+
+            public Task<Stream> Download(string path) => FileGet(path, null);
+
+            protected override HttpClientHandler CreateHttpClientHandler()
+            {
+                OpenHandlers++;
+                return new CountedHandler(this);
+            }
+
+            private class CountedHandler : HttpClientHandler
+            {
+                private readonly PlainClient _client;
+
+                public CountedHandler(PlainClient client) { _client = client; }
+
+                protected override void Dispose(bool disposing)
+                {
+                    _client.OpenHandlers--;
+                    base.Dispose(disposing);
+                }
+            }
+        }
+
+        private class CountingContext : SynchronizationContext
+        {
+            public int Posts;
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                Posts++;
+                base.Post(callback, state);
+            }
         }
 
         [Fact]
@@ -292,9 +329,22 @@ namespace Tests.Part002
             Assert.Null(await client.Get("none"));
             Assert.Null(await client.Get("empty"));
             Assert.Equal(404, (await Assert.ThrowsAsync<HttpException>(() => client.Get("missing"))).Status);
+            Assert.Equal("{ \"name\": \"ann\" }", new StreamReader(await client.Download("ok")).ReadToEnd());
+            var brokenFile = await Assert.ThrowsAsync<HttpException>(() => client.Download("broken"));
+            Assert.Equal((500, "Error received from the server: boom"), (brokenFile.Status, brokenFile.Message));
 
             client.Timeout = TimeSpan.FromMilliseconds(200);
             await Assert.ThrowsAnyAsync<OperationCanceledException>(() => client.Get("slow"));
+            Assert.Equal(0, client.OpenHandlers);
+
+            // Nothing is posted back to the caller's context, so a caller that blocks on the task there doesn't deadlock.
+            var previous = SynchronizationContext.Current;
+            var context = new CountingContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            var datasets = _client.GetDatasetsAsync();
+            SynchronizationContext.SetSynchronizationContext(previous);
+            Assert.Empty(await datasets);
+            Assert.Equal(0, context.Posts);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using CygnetPerformanceTests;
@@ -75,20 +76,30 @@ namespace Tests.Part002
             var builder = new UploadRequestBuilder("perf");
             builder.RecordScalarMeasurement("cpu", "load", 0, 100, "%", 42);
             builder.RecordScalarMeasurement("other", "load", null, null, "ms", 43);
+            builder.RecordScalarMeasurement("cpu", "load", 1, 2, "s", 44);
             builder.RecordTextProperty("host", "alpha");
             builder.RecordBooleanProperty("host", true);
+            builder.RecordTextProperty("lab", "host", "beta");
             builder.RecordVersionProperty("build", new Version(1, 2, 3));
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture = comma;
+            builder.RecordDecimalProperty("ratio", 0.5);
+            CultureInfo.CurrentCulture = culture;
             var request = builder.Build();
 
             Assert.Equal("perf", request.DatasetName);
-            var load = request.MeasurementDefinitions.Single();
-            Assert.Equal(("cpu", "scalar"), (load.Group, load.MeasurementType));
+            Assert.Equal(new[] { ("cpu", "load"), ("other", "load") }, request.MeasurementDefinitions.Select(d => (d.Group, d.Name)));
+            var load = request.MeasurementDefinitions[0];
+            Assert.Equal("scalar", load.MeasurementType);
             Assert.Equal(JObject.Parse("{ 'units': '%', 'lowerLimit': 0.0, 'upperLimit': 100.0 }"), load.Configuration, JToken.EqualityComparer);
-            Assert.Equal(new[] { PropertyType.Text, PropertyType.Version }, request.PropertyDefinitions.Select(p => p.PropertyType));
+            Assert.Equal(new[] { (null, PropertyType.Text), ("lab", PropertyType.Text), (null, PropertyType.Version), (null, PropertyType.Decimal) },
+                request.PropertyDefinitions.Select(p => (p.Group, p.PropertyType)));
             var single = request.MeasurementEvents.Single();
-            Assert.Equal(new[] { 42.0, 43.0 }, single.Measurements.Select(m => (double)m.Value["value"]));
+            Assert.Equal(new[] { 42.0, 43.0, 44.0 }, single.Measurements.Select(m => (double)m.Value["value"]));
             Assert.Equal("other", single.Measurements[1].MeasurementDefinitionGroup);
-            Assert.Equal(new[] { "alpha", "True", "1.2.3" }, single.Properties.Select(p => p.Value));
+            Assert.Equal(new[] { "alpha", "True", "beta", "1.2.3", "0.5" }, single.Properties.Select(p => p.Value));
         }
 
         [Fact]

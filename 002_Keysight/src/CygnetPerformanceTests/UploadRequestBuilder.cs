@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Keysight.N8844A;
 using System.Linq;
 using System;
@@ -14,11 +15,11 @@ namespace CygnetPerformanceTests
         private string _datasetName;
 
         /// <summary>
-        /// Definitions are keyed by name only, so two groups sharing a name share one definition
-        /// entry.
+        /// Definitions are keyed by group and name, so two groups sharing a name get one definition
+        /// entry each.
         /// </summary>
-        private Dictionary<string, MeasurementDefinition> _measurementDefinitions = new Dictionary<string, MeasurementDefinition>();
-        private Dictionary<string, PropertyDefinition> _propertyDefinitions = new Dictionary<string, PropertyDefinition>();
+        private Dictionary<(string, string), MeasurementDefinition> _measurementDefinitions = new Dictionary<(string, string), MeasurementDefinition>();
+        private Dictionary<(string, string), PropertyDefinition> _propertyDefinitions = new Dictionary<(string, string), PropertyDefinition>();
 
         private List<Measurement> _measurements = new List<Measurement>();
         private List<Property> _properties = new List<Property>();
@@ -29,8 +30,8 @@ namespace CygnetPerformanceTests
         }
 
         /// <summary>
-        /// Every call adds a property value, but a definition is stored only the first time a name
-        /// is seen.
+        /// Every call adds a property value, but a definition is stored only the first time a group
+        /// and name are seen.
         /// </summary>
         private void RecordProperty(string group, string name, PropertyType type, string value) {
             var propertyDefinition = new PropertyDefinition {
@@ -38,11 +39,11 @@ namespace CygnetPerformanceTests
                 Group = group,
                 PropertyType = type,
             };
-            // First definition wins: a later call with the same name but a different group or type
-            // keeps the original definition while its value still records the new group.
-            if (!this._propertyDefinitions.ContainsKey(propertyDefinition.Name))
+            // First definition wins: a later call with the same group and name but a different type
+            // keeps the original definition.
+            if (!this._propertyDefinitions.ContainsKey((propertyDefinition.Group, propertyDefinition.Name)))
             {
-                this._propertyDefinitions[propertyDefinition.Name] = propertyDefinition;
+                this._propertyDefinitions[(propertyDefinition.Group, propertyDefinition.Name)] = propertyDefinition;
             }
 
             this._properties.Add(new Property {
@@ -90,12 +91,12 @@ namespace CygnetPerformanceTests
         }
 
         /// <summary>
-        /// The value is formatted with the current culture, so the decimal separator depends on the
-        /// machine running the code.
+        /// The value is formatted with the invariant culture, so the decimal separator is a point on
+        /// every machine.
         /// </summary>
         public void RecordDecimalProperty(string propertyGroup, string propertyName, double value)
         {
-            this.RecordProperty(propertyGroup, propertyName, PropertyType.Decimal, value.ToString());
+            this.RecordProperty(propertyGroup, propertyName, PropertyType.Decimal, value.ToString(CultureInfo.InvariantCulture));
         }
 
 
@@ -105,12 +106,11 @@ namespace CygnetPerformanceTests
         }
 
         /// <summary>
-        /// DateTime.ToString uses the current culture's format, so the text differs between
-        /// machines.
+        /// The round-trip format ("o", ISO 8601) gives the same text on every machine.
         /// </summary>
         public void RecordDatetimeProperty(string propertyGroup, string propertyName, DateTime value)
         {
-            this.RecordProperty(propertyGroup, propertyName, PropertyType.DateTime, value.ToString());
+            this.RecordProperty(propertyGroup, propertyName, PropertyType.DateTime, value.ToString("o"));
         }
 
 
@@ -149,11 +149,11 @@ namespace CygnetPerformanceTests
                     Units = units
                 }.ToJObject()
             };
-            // Limits and units from the first call for a name are kept; later calls with other
-            // limits only add values.
-            if (!this._measurementDefinitions.ContainsKey(measurementDefinition.Name))
+            // Limits and units from the first call for a group and name are kept; later calls with
+            // other limits only add values.
+            if (!this._measurementDefinitions.ContainsKey((measurementDefinition.Group, measurementDefinition.Name)))
             {
-                this._measurementDefinitions[measurementDefinition.Name] = measurementDefinition;
+                this._measurementDefinitions[(measurementDefinition.Group, measurementDefinition.Name)] = measurementDefinition;
             }
 
             this._measurements.Add(new Measurement

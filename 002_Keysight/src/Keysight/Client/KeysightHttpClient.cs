@@ -133,8 +133,8 @@ namespace Keysight.Client
         }
 
         /// <summary>
-        /// A new handler and client are made per request; an override can supply its own handler,
-        /// and the proxy is applied after it is created.
+        /// A new handler and client are made per request and disposed after it; an override can
+        /// supply its own handler, and the proxy is applied after it is created.
         /// </summary>
         protected virtual HttpClient CreateHttpClient()
         {
@@ -164,7 +164,7 @@ namespace Keysight.Client
 
             // The path must not begin with a slash or the URL will contain a double slash.
             var url = $"{this.BaseUrl}/{path}";
-            var client = this.CreateHttpClient();
+            using var client = this.CreateHttpClient();
             var message = new HttpRequestMessage();
             this.PrepareRequest(message);
             message.Method = method;
@@ -223,8 +223,8 @@ namespace Keysight.Client
         private async Task<T> BasicSend<T>(string path, HttpMethod method, CancellationToken? cancellationToken, object entity)
         {
             // A null entity sends no body at all rather than the JSON text "null".
-            var response = await this.DoSend(path, method, cancellationToken, entity == null ? null : this.SerializeEntity(entity));
-            return await this.DeserializeResponse<T>(response);
+            var response = await this.DoSend(path, method, cancellationToken, entity == null ? null : this.SerializeEntity(entity)).ConfigureAwait(this.ContinueOnCapturedContext);
+            return await this.DeserializeResponse<T>(response).ConfigureAwait(this.ContinueOnCapturedContext);
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace Keysight.Client
         /// </summary>
         private async Task EmptySend(string path, HttpMethod method, CancellationToken? cancellationToken, object entity)
         {
-            var response = await this.DoSend(path, method, cancellationToken, entity == null ? null : this.SerializeEntity(entity));
+            var response = await this.DoSend(path, method, cancellationToken, entity == null ? null : this.SerializeEntity(entity)).ConfigureAwait(this.ContinueOnCapturedContext);
             var responseBody = await response.Content.ReadAsStringAsync().ConfigureAwait(this.ContinueOnCapturedContext);
             var status = response.StatusCode;
 
@@ -250,13 +250,18 @@ namespace Keysight.Client
         }
 
         /// <summary>
-        /// The status is never checked, so an error response body is returned as if it were the
-        /// file.
+        /// As in FileSend, only 200 and 204 count as success; any other status throws with the
+        /// response body in the message.
         /// </summary>
         protected async Task<Stream> FileGet(string path, CancellationToken? cancellationToken)
         {
-            var response = await this.DoSend(path, HttpMethod.Get, cancellationToken, null);
-            return await response.Content.ReadAsStreamAsync();
+            var response = await this.DoSend(path, HttpMethod.Get, cancellationToken, null).ConfigureAwait(this.ContinueOnCapturedContext);
+            var status = response.StatusCode;
+            if (status != HttpStatusCode.NoContent && status != HttpStatusCode.OK)
+            {
+                throw new HttpException("Error received from the server: " + await response.Content.ReadAsStringAsync().ConfigureAwait(this.ContinueOnCapturedContext), (int)status);
+            }
+            return await response.Content.ReadAsStreamAsync().ConfigureAwait(this.ContinueOnCapturedContext);
         }
 
         /// <summary>
@@ -265,8 +270,8 @@ namespace Keysight.Client
         /// </summary>
         protected async Task FileSend(string path, HttpMethod method, HttpContent content, CancellationToken? cancellationToken)
         {
-            var response = await this.DoSend(path, method, cancellationToken, content == null ? null : content);
-            var responseBody = await response.Content.ReadAsStringAsync();
+            var response = await this.DoSend(path, method, cancellationToken, content == null ? null : content).ConfigureAwait(this.ContinueOnCapturedContext);
+            var responseBody = await response.Content.ReadAsStringAsync().ConfigureAwait(this.ContinueOnCapturedContext);
             var status = response.StatusCode;
 
             if (status == HttpStatusCode.NoContent || status == HttpStatusCode.OK)
@@ -296,8 +301,8 @@ namespace Keysight.Client
             var content = new StreamContent(multipartStream);
             content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("multipart/mixed");
             content.Headers.ContentType.Parameters.Add(new System.Net.Http.Headers.NameValueHeaderValue("boundary", boundary));
-            var response = await this.DoSend(path, HttpMethod.Put, cancellationToken, content);
-            return await this.DeserializeResponse<T>(response);
+            var response = await this.DoSend(path, HttpMethod.Put, cancellationToken, content).ConfigureAwait(this.ContinueOnCapturedContext);
+            return await this.DeserializeResponse<T>(response).ConfigureAwait(this.ContinueOnCapturedContext);
         }
 
         protected Task<T> BasicPost<T>(string path, CancellationToken? cancellationToken = null, object entity = null)

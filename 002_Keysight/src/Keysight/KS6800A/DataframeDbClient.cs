@@ -29,7 +29,7 @@ namespace Keysight.KS6800A
         {
             try
             {
-                return await BasicGet<DatasetMetadata>($"datasets/{Uri.EscapeDataString(datasetName)}/metadata", cancellationToken);
+                return await BasicGet<DatasetMetadata>($"datasets/{Uri.EscapeDataString(datasetName)}/metadata", cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
             }
             catch (HttpException exception) when (exception.Status == 404)
             {

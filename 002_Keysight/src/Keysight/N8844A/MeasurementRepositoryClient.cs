@@ -11,8 +11,8 @@ using System.Threading.Tasks;
 namespace Keysight.N8844A
 {
     /// <summary>
-    /// Hands out small local integer ids for names, lowercased; an id is never reused or removed
-    /// for the life of the cache.
+    /// Hands out small local integer ids for names, matched lowercased; an id is never reused or
+    /// removed for the life of the cache.
     /// </summary>
     class Cache
     {
@@ -49,7 +49,7 @@ namespace Keysight.N8844A
             // Ids follow first-seen order, so the same name can get a different id in another
             // client instance.
             var id = idCounter++;
-            _idsToNames[id] = key;
+            _idsToNames[id] = name;
             _namesToIds[key] = id;
         }
 
@@ -89,7 +89,7 @@ namespace Keysight.N8844A
         /// </summary>
         public async Task<MeasurementRepositoryCapabilities> GetMeasurementRepositoryCapabilities()
         {
-            var versionString = await GetVersionAsync();
+            var versionString = await GetVersionAsync().ConfigureAwait(ContinueOnCapturedContext);
             // Constructing a Version throws when the service's version string cannot be parsed, so
             // such a string never reaches the caller.
             var version = new Version(versionString); // just make sure the version can parse correctly
@@ -109,13 +109,13 @@ namespace Keysight.N8844A
             int datasetId,
             CancellationToken? cancellationToken = null)
         {
-            var datasetName = await GetDatasetNameFromId(datasetId, cancellationToken);
-            return await GetDatasetByNameAsync(datasetName, cancellationToken);
+            var datasetName = await GetDatasetNameFromId(datasetId, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
+            return await GetDatasetByNameAsync(datasetName, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
         }
 
         async Task<string> GetEscapedDatasetNameFromId(int datasetId, CancellationToken? cancellationToken)
         {
-            return Uri.EscapeDataString(await GetDatasetNameFromId(datasetId, cancellationToken));
+            return Uri.EscapeDataString(await GetDatasetNameFromId(datasetId, cancellationToken).ConfigureAwait(ContinueOnCapturedContext));
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace Keysight.N8844A
             var name = _datasetsCache.GetNameFromId(datasetId);
             if (name == null)
             {
-                await GetDatasetsAsync(cancellationToken);
+                await GetDatasetsAsync(cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
                 name = _datasetsCache.GetNameFromId(datasetId);
                 if (name == null)
                 {
@@ -146,7 +146,7 @@ namespace Keysight.N8844A
             var name = _fieldDefinitionsCache.GetNameFromId(fieldId);
             if (name == null)            
             {
-                await GetPropertyDefinitionsAsync(datasetId, cancellationToken);
+                await GetPropertyDefinitionsAsync(datasetId, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
                 name = _fieldDefinitionsCache.GetNameFromId(fieldId);
                 if(name == null)
                 {
@@ -160,7 +160,7 @@ namespace Keysight.N8844A
             string datasetName,
             CancellationToken? cancellationToken = null)
         {
-            var datasetMetadata = await _dfdbClient.GetDatasetMetadataAsync(datasetName, cancellationToken);
+            var datasetMetadata = await _dfdbClient.GetDatasetMetadataAsync(datasetName, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
             if(datasetMetadata != null)
             {
                 // Registers the name first so the conversion below finds a real id instead of -1.
@@ -176,7 +176,7 @@ namespace Keysight.N8844A
         public async Task<List<Dataset>> GetDatasetsAsync(
             CancellationToken? cancellationToken = null)
         {
-            var newDatasets = await _dfdbClient.GetDatasetsAsync(cancellationToken);
+            var newDatasets = await _dfdbClient.GetDatasetsAsync(cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
             // Caching every name before conversion lets each converted dataset get its id.
             foreach(var d in newDatasets)
             {
@@ -216,8 +216,8 @@ namespace Keysight.N8844A
             CancellationToken? cancellationToken = null)
         {
             var result = new List<bool>();
-            var datasetName = await GetDatasetNameFromId(datasetId, cancellationToken);
-            var fieldName = await GetFieldNameFromId(datasetId, propertyDefinitionId, cancellationToken);
+            var datasetName = await GetDatasetNameFromId(datasetId, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
+            var fieldName = await GetFieldNameFromId(datasetId, propertyDefinitionId, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
             foreach (var value in values)
             {
                 // Cancellation is checked between requests, not in the middle of one.
@@ -228,7 +228,7 @@ namespace Keysight.N8844A
                     FieldsToLoad = new List<string> { fieldName },
                     GlobalFilter = new JObject { { fieldName, value } }
                 };
-                result.Add(await _dfdbClient.CheckMeasurementsAsync(datasetName, request, cancellationToken));
+                result.Add(await _dfdbClient.CheckMeasurementsAsync(datasetName, request, cancellationToken).ConfigureAwait(ContinueOnCapturedContext));
             }
             return result;
         }
@@ -237,8 +237,8 @@ namespace Keysight.N8844A
             int datasetId,
             CancellationToken? cancellationToken = null)
         {
-            var datasetName = await GetDatasetNameFromId(datasetId, cancellationToken);
-            var datasetMetadata = await _dfdbClient.GetDatasetMetadataAsync(datasetName, cancellationToken);
+            var datasetName = await GetDatasetNameFromId(datasetId, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
+            var datasetMetadata = await _dfdbClient.GetDatasetMetadataAsync(datasetName, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
             if(datasetMetadata != null)
             {
                 // Field names must be cached before conversion, or the definitions would get id
@@ -310,7 +310,7 @@ namespace Keysight.N8844A
             int measurementDefinitionId,
             CancellationToken? cancellationToken = null)
         {
-            var definitions = await GetMeasurementDefinitionsAsync(datasetId, cancellationToken);
+            var definitions = await GetMeasurementDefinitionsAsync(datasetId, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
             // Uses the local cache ids, so an id is only meaningful within this client instance.
             return definitions.FirstOrDefault((MeasurementDefinitionWithId md) => md.Id == measurementDefinitionId);
         }
@@ -321,7 +321,7 @@ namespace Keysight.N8844A
             string measurementDefinitionGroup = null,
             CancellationToken? cancellationToken = null)
         {
-            var definitions = await GetMeasurementDefinitionsAsync(datasetId, cancellationToken);
+            var definitions = await GetMeasurementDefinitionsAsync(datasetId, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
             // Matching is case-insensitive on the name alone; the group argument takes no part in
             // it.
             return definitions.FirstOrDefault((MeasurementDefinitionWithId md) => md.Name.ToLower() == measurementDefinitionName.ToLower());
@@ -331,8 +331,8 @@ namespace Keysight.N8844A
             int datasetId,
             CancellationToken? cancellationToken = null)
         {
-            var datasetName = await GetDatasetNameFromId(datasetId, cancellationToken);
-            var datasetMetadata = await _dfdbClient.GetDatasetMetadataAsync(datasetName, cancellationToken);
+            var datasetName = await GetDatasetNameFromId(datasetId, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
+            var datasetMetadata = await _dfdbClient.GetDatasetMetadataAsync(datasetName, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
             if(datasetMetadata != null)
             {
                 AddMetadataToIdCache(datasetMetadata);
@@ -363,7 +363,7 @@ namespace Keysight.N8844A
             string propertyDefinitionGroup = null,
             CancellationToken? cancellationToken = null)
         {
-            var definitions = await GetPropertyDefinitionsAsync(datasetId, cancellationToken);
+            var definitions = await GetPropertyDefinitionsAsync(datasetId, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
             // Same as for measurements: case-insensitive name match, with the group argument
             // unused.
             return definitions.FirstOrDefault((PropertyDefinitionWithId pd) => pd.Name.ToLower() == propertyDefinitionName.ToLower());
@@ -382,11 +382,11 @@ namespace Keysight.N8844A
             if(request.Attachments.Count == 0)
             {
                 var uploadRequest = ConvertDatasetUploadRequest(request);
-                await _dfdbClient.CreateUpdateDatasetAsync(uploadRequest, cancellationToken);
+                await _dfdbClient.CreateUpdateDatasetAsync(uploadRequest, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
                 // Fetching by name caches the dataset, which the id-based lookups below depend on.
-                var dataset = await GetDatasetByNameAsync(request.DatasetName, cancellationToken);
-                var measurements = await GetMeasurementDefinitionsAsync(dataset.Id, cancellationToken);
-                var properties = await GetPropertyDefinitionsAsync(dataset.Id, cancellationToken);
+                var dataset = await GetDatasetByNameAsync(request.DatasetName, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
+                var measurements = await GetMeasurementDefinitionsAsync(dataset.Id, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
+                var properties = await GetPropertyDefinitionsAsync(dataset.Id, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
                 return new DatasetUploadResponse() {
                     Dataset = dataset, 
                     MeasurementDefinitions = measurements,
@@ -398,7 +398,7 @@ namespace Keysight.N8844A
             {
                 var factory = new Internal.DatasetUploadMultipartRequestFactory();
                 var content = factory.CreateContent(request);
-                return await BasicMultipart<DatasetUploadResponse>("datasets/upload", factory.Boundary, content, cancellationToken);
+                return await BasicMultipart<DatasetUploadResponse>("datasets/upload", factory.Boundary, content, cancellationToken).ConfigureAwait(ContinueOnCapturedContext);
             }
         }
 
