@@ -71,7 +71,7 @@ namespace Tests.Part002
         }
 
         [Fact]
-        public void UploadRequestBuilderBuildsOneEventAndKeepsTheFirstDefinitionOfAName()
+        public void UploadRequestBuilderBuildsOneEventAndKeepsTheFirstDefinitionOfAGroupAndName()
         {
             var builder = new UploadRequestBuilder("perf");
             builder.RecordScalarMeasurement("cpu", "load", 0, 100, "%", 42);
